@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class Mesurer : MonoBehaviour {
+
+    public float max_value;
+
+    [SerializeField] private float value;
+
+    public RectTransform arrow;
+
+    public float min_angle;
+    public float max_angle;
+
+    /// <summary>
+    /// The setter turns the needle linearly. For example, value 30 with max_value 60 and max_angle
+    /// 90 gives 45 degrees.
+    /// </summary>
+    public float Value
+    {
+        get { return value; }
+        set
+        {
+            this.value = value;
+            arrow.eulerAngles = new Vector3(arrow.eulerAngles.x, arrow.eulerAngles.y, value / max_value * max_angle);
+        }
+    }
+}
