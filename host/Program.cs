@@ -60,6 +60,24 @@ public static class Player
         return "";
     }
 
+    /// <summary>The distance to the nearest shown stop sign ahead on the train's track, or just
+    /// passed within the stop range; station is null when there is none.</summary>
+    public static float SignAhead(out string station)
+    {
+        var mc = MainController.Instance;
+        var player = mc.player.transform;
+        float best = float.MaxValue;
+        station = null;
+        foreach (var s in mc.subway.GetComponentsInChildren<Station>())
+        {
+            var sign = s.GetStopSign(!mc.revers);
+            if (!sign.activeInHierarchy || player.InverseTransformPoint(sign.transform.position).z < -s.stop_distance_offset) continue;
+            var d = Vector3.Distance(player.position, sign.transform.position);
+            if (d < best) { best = d; station = s.name; }
+        }
+        return best;
+    }
+
     static string Look()
     {
         var sb = new StringBuilder();
@@ -84,16 +102,8 @@ public static class Player
             var node = (SubwayNode)typeof(MainController).GetField("node", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mc);
             var st = node.GetComponent<Station>();
             sb.AppendLine("node: " + node.name + (st != null ? " (" + st.name + ")" : ""));
-            var player = mc.player.transform;
-            float best = float.MaxValue;
-            string name = null;
-            foreach (var s in mc.subway.GetComponentsInChildren<Station>())
-            {
-                var sign = s.GetStopSign(!mc.revers);
-                if (!sign.activeInHierarchy || player.InverseTransformPoint(sign.transform.position).z < -s.stop_distance_offset) continue;
-                var d = Vector3.Distance(player.position, sign.transform.position);
-                if (d < best) { best = d; name = s.name; }
-            }
+            string name;
+            var best = SignAhead(out name);
             if (name != null) sb.AppendLine("stop sign of " + name + ": " + best.ToString("0.0") + " m");
             if (mc.minmap.station.anchoredPosition.y >= -mc.minmap.offset)
                 sb.AppendLine("minimap: " + mc.minmap.label.text + " in " + mc.minmap.station.anchoredPosition.y.ToString("0") + " m");

@@ -35,6 +35,65 @@ public static class Play
         Player.Start();
     }
 
+    public static MainController MC { get { return MainController.Instance; } }
+
+    public static T Field<T>(object o, string name)
+    {
+        return (T)o.GetType().GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(o);
+    }
+
+    public static SubwayNode Node { get { return Field<SubwayNode>(MC, "node"); } }
+
+    /// <summary>Opens mission n from the level list of a player who has reached it, and taps
+    /// through the guide.</summary>
+    public static void Mission(int n, bool first_time = false)
+    {
+        StaticData.LastLevel = Math.Max(StaticData.LastLevel, n);
+        StaticData.first_time = first_time;
+        Restart();
+        Do("show level", "mission " + n);
+        TapThrough();
+    }
+
+    public static void TapThrough()
+    {
+        for (int i = 0; i < 30 && MC.tutor.gameObject.activeSelf; i++)
+            Do("tap");
+    }
+
+    /// <summary>Full speed until stop_at metres before the next stop sign, then braked and crept up
+    /// to it; stops within the sign's range.</summary>
+    public static void DriveToSign(float stop_at = 1.2f)
+    {
+        string st;
+        Do("brake 0", "speed 1");
+        for (int i = 0; i < 2000 && Player.SignAhead(out st) > 350f; i++) Player.Wait(0.2f);
+        Do("speed 0", "brake 1");
+        for (int i = 0; i < 2000 && MC.kmh > 10f && Player.SignAhead(out st) > 30f; i++) Player.Wait(0.1f);
+        Do("brake 0", "speed 0.05");
+        for (int i = 0; i < 20000 && Player.SignAhead(out st) > stop_at; i++) Engine.Step();
+        Do("speed 0", "brake 1");
+        Player.Wait(1f);
+    }
+
+    /// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
+    public static bool Until(Func<bool> condition, float seconds)
+    {
+        for (int i = 0; i < seconds * 30 && !condition(); i++) Engine.Step();
+        return condition();
+    }
+
+    /// <summary>What the commands print to the console.</summary>
+    public static string Printed(params string[] commands)
+    {
+        var old = Console.Out;
+        var w = new StringWriter();
+        Console.SetOut(w);
+        try { Do(commands); }
+        finally { Console.SetOut(old); }
+        return w.ToString();
+    }
+
     public static string Do(params string[] commands)
     {
         var all = "";
