@@ -109,7 +109,7 @@ public class GameEvents : MonoBehaviour
 
 
 		if (mission.time_limit_challenge) 
-			timer.Init((int)mission.time_limit, win_method);
+			timer.Init((int)mission.time_limit, lose_method);
 
 		if (mission.freeride)
 		   InitFreeRide ();
@@ -148,11 +148,10 @@ public class GameEvents : MonoBehaviour
 		};
 
 
-		// The shown penalty says 150 while 100 coins are taken.
 		speed_limit.OnBrake += delegate () 
 		{
 			AddGold (-100);
-			penalty.Show ("Speed Penalty", 150);
+			penalty.Show ("Speed Penalty", 100);
 
 			StaticData.achivments ["Careful Driver"].SetValue (0);
 

@@ -183,6 +183,7 @@ public class SubwayGenerator : MonoBehaviour {
             info = DATA[line_name];
         } else {
             info = new SubwayData.LineInfo();
+            info.Name = line_name;
             DATA.Lines.Add(info);
         }
         info.Nodes = new List<SubwayData.SubwayNodeGenerationData>();
