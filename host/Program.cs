@@ -54,9 +54,9 @@ public static class Player
                 if (!Scene.Press(command)) { Engine.Step(); return "nothing happens: that button is not on screen or is locked"; }
                 break;
         }
-        var scene = Engine.Scene;
+        var loads = Engine.Loads;
         Engine.Step();
-        if (Engine.Scene != scene) Engine.Step();
+        if (Engine.Loads != loads) Engine.Step();
         return "";
     }
 
@@ -102,6 +102,17 @@ public static class Player
             var node = (SubwayNode)typeof(MainController).GetField("node", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(mc);
             var st = node.GetComponent<Station>();
             sb.AppendLine("node: " + node.name + (st != null ? " (" + st.name + ")" : ""));
+            if (st != null)
+            {
+                int walking = 0, boarded = 0;
+                foreach (var spot in st.GetPassangerSpots(!mc.revers))
+                    for (int a = 0; a < spot.count; a++)
+                    {
+                        if (spot.passangers[a].passanger.Reached) boarded++;
+                        else if (spot.passangers[a].passanger.Going) walking++;
+                    }
+                sb.AppendLine("passengers: " + walking + " walking, " + boarded + " boarded");
+            }
             string name;
             var best = SignAhead(out name);
             if (name != null) sb.AppendLine("stop sign of " + name + ": " + best.ToString("0.0") + " m");

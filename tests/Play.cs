@@ -44,12 +44,14 @@ public static class Play
 
     public static SubwayNode Node { get { return Field<SubwayNode>(MC, "node"); } }
 
-    /// <summary>Opens mission n from the level list of a player who has reached it, and taps
+    /// <summary>Opens mission n from the level list of a new player who has reached it, and taps
     /// through the guide.</summary>
     public static void Mission(int n, bool first_time = false)
     {
-        StaticData.LastLevel = Math.Max(StaticData.LastLevel, n);
+        NewPlayer();
+        StaticData.LastLevel = n;
         StaticData.first_time = first_time;
+        StaticData.Save();
         Restart();
         Do("show level", "mission " + n);
         TapThrough();
@@ -63,10 +65,10 @@ public static class Play
 
     /// <summary>Full speed until stop_at metres before the next stop sign, then braked and crept up
     /// to it; stops within the sign's range.</summary>
-    public static void DriveToSign(float stop_at = 1.2f)
+    public static void DriveToSign(float stop_at = 1.2f, float speed = 1f)
     {
         string st;
-        Do("brake 0", "speed 1");
+        Do("brake 0", "speed " + speed);
         for (int i = 0; i < 2000 && Player.SignAhead(out st) > 350f; i++) Player.Wait(0.2f);
         Do("speed 0", "brake 1");
         for (int i = 0; i < 2000 && MC.kmh > 10f && Player.SignAhead(out st) > 30f; i++) Player.Wait(0.1f);

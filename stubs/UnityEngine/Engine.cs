@@ -19,10 +19,14 @@ namespace UnityEngine
         static List<Routine> routines = new List<Routine>();
         static List<Object> toDestroy = new List<Object>();
         static string sceneToLoad;
+        /// <summary>Scaled game time, kept in double so that waits stay exact in long runs.</summary>
+        static double clock;
 
         /// <summary>Builds a scene by name; set by the host.</summary>
         public static Action<string> SceneLoader;
         public static string Scene { get; private set; }
+        /// <summary>How many scenes have been loaded so far.</summary>
+        public static int Loads { get; private set; }
         /// <summary>While true, activation waits for EndLoad, as objects of a scene being loaded.</summary>
         public static bool Loading;
 
@@ -30,7 +34,7 @@ namespace UnityEngine
         {
             public MonoBehaviour owner;
             public IEnumerator it;
-            public float until;
+            public double until;
             public int frame;
             public string invoke;
         }
@@ -40,6 +44,7 @@ namespace UnityEngine
             foreach (var go in objects) { go.destroyed = true; foreach (var c in go.components) c.destroyed = true; }
             objects.Clear(); behaviours.Clear(); routines.Clear(); toDestroy.Clear();
             Scene = name;
+            Loads++;
             Loading = true;
             SceneLoader(name);
             Loading = false;
@@ -54,14 +59,15 @@ namespace UnityEngine
         {
             Time.frameCount++;
             Time.deltaTime = FrameTime * Time.timeScale;
-            Time.time += Time.deltaTime;
+            clock += (double)FrameTime * Time.timeScale;
+            Time.time = (float)clock;
             foreach (var b in behaviours.ToArray())
                 if (!b.started && Live(b)) { b.started = true; Call(b, "Start"); }
             foreach (var b in behaviours.ToArray())
                 if (b.started && Live(b)) Call(b, "Update");
             foreach (var r in routines.ToArray())
             {
-                if (!routines.Contains(r) || Time.time < r.until || Time.frameCount <= r.frame) continue;
+                if (!routines.Contains(r) || clock < r.until || Time.frameCount <= r.frame) continue;
                 if (r.invoke != null) { routines.Remove(r); FindMethod(r.owner.GetType(), r.invoke).Invoke(r.owner, null); continue; }
                 Advance(r);
             }
@@ -76,7 +82,7 @@ namespace UnityEngine
         {
             if (!r.it.MoveNext()) { routines.Remove(r); return; }
             var w = r.it.Current as WaitForSeconds;
-            r.until = w != null ? Time.time + w.seconds - 1e-4f : 0f;
+            r.until = w != null ? clock + w.seconds - 1e-6 : 0.0;
             r.frame = Time.frameCount;
         }
 
@@ -92,7 +98,7 @@ namespace UnityEngine
 
         internal static void Invoke(MonoBehaviour owner, string name, float time)
         {
-            routines.Add(new Routine { owner = owner, invoke = name, until = Time.time + time - 1e-4f });
+            routines.Add(new Routine { owner = owner, invoke = name, until = clock + time - 1e-6 });
         }
 
         internal static MethodInfo FindMethod(Type t, string name)
