@@ -78,6 +78,32 @@ public static class Play
         Player.Wait(1f);
     }
 
+    /// <summary>A new player's free ride on the line, with the coins given and the lines up to
+    /// last_line open.</summary>
+    public static void Ride(int line, int gold, int last_line = 1)
+    {
+        NewPlayer();
+        StaticData.gold = gold;
+        StaticData.LastLine = last_line;
+        Do("show line");
+        if (line > 4) Do("lines next");
+        Do("ride " + line);
+        TapThrough();
+    }
+
+    /// <summary>Runs frames until a fine of the type is taken; returns the coins it took, or -1.</summary>
+    public static int UntilFine(string type, float seconds)
+    {
+        for (int i = 0; i < seconds * 30; i++)
+        {
+            var before = StaticData.gold;
+            Engine.Step();
+            if (StaticData.gold < before && MC.events.penalty.type_label.text == type)
+                return before - StaticData.gold;
+        }
+        return -1;
+    }
+
     /// <summary>Runs frames until the condition holds, at most the given game seconds.</summary>
     public static bool Until(Func<bool> condition, float seconds)
     {
