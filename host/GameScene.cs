@@ -12,7 +12,7 @@ public static class GameScene
 {
     /// <summary>Half the distance between the two tracks.</summary>
     const float D = 4f;
-    public const int Seed = 1;
+    const int Seed = 1;
 
     public static SubwayData Data;
     public static Slider SpeedLever, BrakeLever;
@@ -346,7 +346,6 @@ public static class GameScene
         var m = Scene.Go(name, parent).AddComponent<Mesurer>();
         m.arrow = Scene.Rect("Arrow", m.transform);
         m.max_value = max;
-        m.min_angle = 0;
         m.max_angle = -240;
         return m;
     }

@@ -13,7 +13,9 @@ public class FreeRideTests
         Play.DriveToSign();
         var gold = StaticData.gold;
         Play.Do("doors");
-        Assert.True(Play.Until(() => StaticData.gold == gold + 10, 20));
+        var spots = Play.Node.GetComponent<Station>().GetPassangerSpots(true);
+        Assert.True(Play.Until(() => StaticData.gold > gold, 20));
+        Assert.Equal(gold + 10 * spots.Sum(s => s.passangers.Count(p => p.passanger.Reached)), StaticData.gold);
         Assert.Equal("MONEY MAKER", Play.MC.events.achiev_screen.title_label.text);
         Assert.Contains("[ad] an ad would show in 3 s", Play.Printed("doors", "wait 6"));
         Assert.DoesNotContain("[ad]", Play.Printed("doors", "wait 2", "doors", "wait 6"));

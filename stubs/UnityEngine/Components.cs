@@ -27,7 +27,6 @@ namespace UnityEngine
         public RuntimeAnimatorController runtimeAnimatorController;
         Dictionary<string, float> floats = new Dictionary<string, float>();
         public void SetFloat(string name, float value) { floats[name] = value; }
-        public float GetFloat(string name) { float v; return floats.TryGetValue(name, out v) ? v : 0f; }
     }
 }
 

@@ -27,8 +27,8 @@ namespace UnityEngine
         public static string Scene { get; private set; }
         /// <summary>How many scenes have been loaded so far.</summary>
         public static int Loads { get; private set; }
-        /// <summary>While true, activation waits for EndLoad, as objects of a scene being loaded.</summary>
-        public static bool Loading;
+        /// <summary>While a scene loads, activation waits until all its objects are made.</summary>
+        internal static bool Loading;
 
         class Routine
         {
