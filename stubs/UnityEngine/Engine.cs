@@ -101,14 +101,18 @@ namespace UnityEngine
             routines.Add(new Routine { owner = owner, invoke = name, until = clock + time - 1e-6 });
         }
 
-        internal static MethodInfo FindMethod(Type t, string name)
+        static Dictionary<KeyValuePair<Type, string>, MethodInfo> methods = new Dictionary<KeyValuePair<Type, string>, MethodInfo>();
+
+        /// <summary>The parameterless method of that name, of any visibility, looked up once per type.</summary>
+        internal static MethodInfo FindMethod(Type type, string name)
         {
-            for (; t != null; t = t.BaseType)
-            {
-                var m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
-                if (m != null) return m;
-            }
-            return null;
+            var key = new KeyValuePair<Type, string>(type, name);
+            MethodInfo m;
+            if (methods.TryGetValue(key, out m)) return m;
+            for (var t = type; t != null && m == null; t = t.BaseType)
+                m = t.GetMethod(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, Type.EmptyTypes, null);
+            methods[key] = m;
+            return m;
         }
 
         static void Call(MonoBehaviour b, string name)
