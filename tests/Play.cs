@@ -46,11 +46,11 @@ public static class Play
 
     /// <summary>Opens mission n from the level list of a new player who has reached it, and taps
     /// through the guide.</summary>
-    public static void Mission(int n, bool first_time = false)
+    public static void Mission(int n)
     {
         NewPlayer();
         StaticData.LastLevel = n;
-        StaticData.first_time = first_time;
+        StaticData.first_time = false;
         StaticData.Save();
         Restart();
         Do("show level", "mission " + n);
