@@ -17,6 +17,7 @@ public static class GameScene
     public static SubwayData Data;
     public static Slider SpeedLever, BrakeLever;
     public static GameObject PausePanel;
+    public static Image SemaphoreLight;
 
     /// <summary>Makes every line with the project's SubwayGenerator, Random seeded so a run repeats.</summary>
     public static void MakeLines()
@@ -279,6 +280,7 @@ public static class GameScene
         ev.semaphore.Indicator = Scene.Screen("Semaphore Indicator", hud);
         ev.semaphore.Light = Scene.Go("Semaphore Light", ev.semaphore.Indicator.transform).AddComponent<Image>();
         ev.semaphore.label = Scene.Label("Semaphore Distance", ev.semaphore.Indicator.transform);
+        SemaphoreLight = ev.semaphore.Light;
 
         ev.achiev_screen = Scene.Screen("Achievement Unlocked", ui).AddComponent<AchievUnlocked>();
         ev.achiev_screen.image = Scene.Go("Achievement Image", ev.achiev_screen.transform).AddComponent<Image>();
@@ -312,6 +314,7 @@ public static class GameScene
             if (panel == PausePanel || panel == mc.win_screen) Scene.Button("rate", "Rate Us", panel.transform, mc.RateUs);
         }
         Scene.Button("next", "Next Level", mc.win_screen.transform, mc.NextLevel);
+        Scene.Covers.AddRange(new[] { mc.tutor.gameObject, PausePanel, mc.win_screen, mc.lose_screen, mc.new_line_screen });
 
         mc.lights = new[] { Scene.Go("Headlight", head.transform).AddComponent<Light>() };
         mc.global_light = new[] { Scene.Go("Tunnel Light").AddComponent<Light>() };

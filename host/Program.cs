@@ -30,12 +30,15 @@ public static class Player
     {
         var words = line.Trim().Split(new[] { ' ' }, 2);
         var arg = words.Length > 1 ? words[1].Trim() : "";
+        float number = 0f;
+        if ((words[0] == "wait" || words[0] == "speed" || words[0] == "brake") && !float.TryParse(arg, NumberStyles.Float, CultureInfo.InvariantCulture, out number))
+            return words[0] + " needs a number: " + (words[0] == "wait" ? "the game seconds to run, as in `wait 5`" : "from 0 to 1, as in `" + words[0] + " 0.5`");
         switch (words[0])
         {
             case "": return "";
             case "look": return Look();
             case "wait":
-                Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                Wait(number);
                 return "";
             case "clear":
                 MenuScene.Menu.Clear();
@@ -44,14 +47,14 @@ public static class Player
             case "brake":
                 if (Engine.Scene != "Game") return "no such lever here";
                 var lever = words[0] == "speed" ? GameScene.SpeedLever : GameScene.BrakeLever;
-                lever.value = Mathf.Clamp(float.Parse(arg, CultureInfo.InvariantCulture), 0f, 1f);
+                lever.value = Mathf.Clamp(number, 0f, 1f);
                 if (words[0] == "speed") MainController.Instance.ChangeSpeed(lever);
                 else MainController.Instance.ChangeBrake(lever);
                 break;
             default:
                 var command = words[0] == "show" || words[0] == "lines" || words[0] == "buy" || words[0] == "mission" || words[0] == "ride" ? words[0] + " " + arg : words[0];
                 if (!Scene.Buttons.ContainsKey(command)) return "unknown command: " + line.Trim();
-                if (!Scene.Press(command)) { Engine.Step(); return "nothing happens: that button is not on screen or is locked"; }
+                if (!Scene.Press(command)) { Engine.Step(); return "nothing happens: that button is not on screen, is locked or lies beneath a shown screen"; }
                 break;
         }
         var loads = Engine.Loads;
@@ -94,6 +97,11 @@ public static class Player
             if (img != null && img.enabled && img.sprite != null) sb.AppendLine("  " + go.name + " [" + img.sprite.name + "]");
             var b = go.GetComponent<Button>();
             if (b != null && !Scene.Pressable(b)) sb.AppendLine("  " + go.name + " (locked)");
+        }
+        if (Engine.Scene == "Game" && GameScene.SemaphoreLight.gameObject.activeInHierarchy)
+        {
+            var c = GameScene.SemaphoreLight.color;
+            sb.AppendLine("semaphore: " + (c == Color.red ? "red" : c == Color.green ? "green" : "yellow"));
         }
         var mc = MainController.Instance;
         if (Engine.Scene == "Game" && mc != null)

@@ -11,11 +11,14 @@ public static class Scene
     public static Dictionary<string, List<KeyValuePair<Button, Action>>> Buttons = new Dictionary<string, List<KeyValuePair<Button, Action>>>();
     /// <summary>The screens and panels that `look` names when they are shown.</summary>
     public static List<GameObject> Screens = new List<GameObject>();
+    /// <summary>The screens that cover the game: while one is shown, only the buttons on it answer.</summary>
+    public static List<GameObject> Covers = new List<GameObject>();
 
     public static void Load(string name)
     {
         Buttons.Clear();
         Screens.Clear();
+        Covers.Clear();
         if (name == "Menu") MenuScene.Build();
         else if (name == "Game") GameScene.Build();
         else throw new ArgumentException("no scene " + name);
@@ -73,13 +76,21 @@ public static class Scene
         return b.gameObject.activeInHierarchy && b.enabled && b.interactable;
     }
 
+    static bool On(Transform t, GameObject screen)
+    {
+        for (; t != null; t = t.parent)
+            if (t == screen.transform) return true;
+        return false;
+    }
+
     /// <summary>Presses the first button of the command that is on screen; false if none is.</summary>
     public static bool Press(string command)
     {
         List<KeyValuePair<Button, Action>> list;
         if (!Buttons.TryGetValue(command, out list)) return false;
+        var shown = Covers.FindAll(c => c.activeInHierarchy);
         foreach (var p in list)
-            if (Pressable(p.Key)) { p.Value(); return true; }
+            if (Pressable(p.Key) && (shown.Count == 0 || shown.Exists(c => On(p.Key.transform, c)))) { p.Value(); return true; }
         return false;
     }
 }

@@ -33,6 +33,7 @@ public class FreeRideTests
         Play.Do("speed 0", "brake 1");
         Assert.True(Play.Until(() => sem.Light.color != Color.red, 60));
         Assert.True(Play.Until(() => sem.Light.color == Color.red, 60));
+        Assert.Contains("semaphore: red", Play.Do("look"));
         Play.Do("brake 0", "speed 1");
         Assert.Equal(150, Play.UntilFine("Semaphore Penalty", 30));
         Assert.Equal("150", Play.MC.events.penalty.value_label.text);

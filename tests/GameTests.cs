@@ -188,6 +188,11 @@ public class ScreenButtonTests
         Play.Do("pause", "restart");
         Assert.NotSame(old, Play.MC);
         Assert.Equal(1, StaticData.CurrentLevel);
+        Play.TapThrough();
+        Play.Do("speed 1");
+        Assert.True(Play.Until(() => Play.MC.win_screen.activeSelf, 120));
+        Play.Do("pause", "resume", "wait 30");
+        Assert.Equal(200, StaticData.gold);
     }
 
     [Fact]
