@@ -339,6 +339,9 @@ public class GameEvents : MonoBehaviour
 		{
 			if (st.name == mission.station_finish) 
 			{
+				// Rearmed first: where the win does nothing (an older line's end) the ride goes on.
+				not_stoped_at_station_yet = true;
+				sign_skiped_this_station = false;
 				win_method ();
 					return;
 			}

@@ -761,7 +761,8 @@ public class MainController : MonoBehaviour
 			player.OpenDoors (station_now.platform_at_right);
 		} else 
 		{
-			station_now.DoorsClosed (!revers);
+			if (station_now != null)
+				station_now.DoorsClosed (!revers);
 
 			// Doors close when the closing sound ends; the ad shows only on the first close per
 			// station.

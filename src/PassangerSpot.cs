@@ -134,6 +134,9 @@ public class PassangerSpot : MonoBehaviour {
                 passangers[a].passanger.GoBack();
             }
         }
+
+        // No one else leaves the platform for the train once the doors close.
+        current_passanger_in_queue = count;
     }
 
     [System.Serializable]

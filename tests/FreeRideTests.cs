@@ -56,12 +56,14 @@ public class FreeRideTests
     }
 
     [Fact]
-    public void AStationPassedWithoutAStopCosts200()
+    public void AStationPassedWithoutAStopCosts200EvenAfterTheEndOfAnOlderLine()
     {
-        Play.Ride(1, 100000);
+        Play.Ride(1, 100000, 2);
         Play.Do("speed 1");
         Assert.Equal(200, Play.UntilFine("Station Penalty", 120));
-        Assert.Equal("Station Penalty", Play.MC.events.penalty.type_label.text);
+        Assert.True(Play.Until(() => Play.MC.revers, 900));
+        Assert.Equal(200, Play.UntilFine("Station Penalty", 60));
+        Assert.Equal("Universitet", Play.Node.GetComponent<Station>().name);
     }
 
     [Fact]

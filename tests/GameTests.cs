@@ -102,22 +102,30 @@ public class DrivingTests
         var st = Play.Node.GetComponent<Station>();
         Assert.True(Play.MC.player.GetAllDoors(st.platform_at_right)[0].IsOpen);
         var all = st.GetPassangerSpots(true).SelectMany(s => s.passangers.Take(s.count).Select(p => p.passanger)).ToList();
-        Assert.True(Play.Until(() => all.Any(p => p.Reached), 20));
         Play.Do("doors");
+        var may_board = all.Where(p => p.Reached || p.Going && p.HaveTimeToEnter).ToList();
         Assert.True(Play.MC.snd_controller.doors_close_announce.isPlaying);
         Assert.True(Play.MC.player.GetAllDoors(st.platform_at_right)[0].IsOpen);
         Play.Do("wait 5.5");
         Assert.False(Play.MC.player.GetAllDoors(st.platform_at_right)[0].IsOpen);
         Play.Do("wait 10");
-        Assert.Contains(all, p => !p.Reached && !p.Going);
+        Assert.Equal(may_board, all.Where(p => p.Reached));
+        Play.Do("doors");
+        Assert.True(Play.Until(() => all.Any(p => p.Reached), 20));
     }
 
     [Fact]
-    public void TheDoorsStayShutAwayFromAStop()
+    public void TheDoorsStayShutAwayFromAStopAndCloseThereIfLeftOpen()
     {
         Play.Mission(1);
         Play.Do("speed 0.3", "wait 2", "doors", "wait 1");
         Assert.False(Play.MC.player.GetAllDoors(true)[0].IsOpen);
+        Play.Mission(1);
+        Play.Do("doors", "wait 1", "speed 1");
+        Assert.True(Play.Until(() => Play.Node.GetComponent<Station>() == null, 60));
+        Assert.Contains("doors: open", Play.Do("look"));
+        Play.Do("doors", "wait 6");
+        Assert.Contains("doors: closed", Play.Do("look"));
     }
 
     [Fact]
