@@ -17,7 +17,6 @@ public static class GameScene
     public static SubwayData Data;
     public static Slider SpeedLever, BrakeLever;
     public static GameObject PausePanel;
-    public static Image SemaphoreLight;
 
     /// <summary>Makes every line with the project's SubwayGenerator, Random seeded so a run repeats.</summary>
     public static void MakeLines()
@@ -280,7 +279,6 @@ public static class GameScene
         ev.semaphore.Indicator = Scene.Screen("Semaphore Indicator", hud);
         ev.semaphore.Light = Scene.Go("Semaphore Light", ev.semaphore.Indicator.transform).AddComponent<Image>();
         ev.semaphore.label = Scene.Label("Semaphore Distance", ev.semaphore.Indicator.transform);
-        SemaphoreLight = ev.semaphore.Light;
 
         ev.achiev_screen = Scene.Screen("Achievement Unlocked", ui).AddComponent<AchievUnlocked>();
         ev.achiev_screen.image = Scene.Go("Achievement Image", ev.achiev_screen.transform).AddComponent<Image>();

@@ -98,11 +98,6 @@ public static class Player
             var b = go.GetComponent<Button>();
             if (b != null && !Scene.Pressable(b)) sb.AppendLine("  " + go.name + " (locked)");
         }
-        if (Engine.Scene == "Game" && GameScene.SemaphoreLight.gameObject.activeInHierarchy)
-        {
-            var c = GameScene.SemaphoreLight.color;
-            sb.AppendLine("semaphore: " + (c == Color.red ? "red" : c == Color.green ? "green" : "yellow"));
-        }
         var mc = MainController.Instance;
         if (Engine.Scene == "Game" && mc != null)
         {
@@ -124,6 +119,9 @@ public static class Player
             string name;
             var best = SignAhead(out name);
             if (name != null) sb.AppendLine("stop sign of " + name + ": " + best.ToString("0.0") + " m");
+            var light = mc.events.semaphore.Light;
+            if (light.gameObject.activeInHierarchy)
+                sb.AppendLine("semaphore: " + (light.color == Color.red ? "red" : light.color == Color.green ? "green" : "yellow"));
             if (mc.minmap.station.anchoredPosition.y >= -mc.minmap.offset)
                 sb.AppendLine("minimap: " + mc.minmap.label.text + " in " + mc.minmap.station.anchoredPosition.y.ToString("0") + " m");
             sb.AppendLine("doors: " + (mc.player.GetAllDoors(true)[0].IsOpen || mc.player.GetAllDoors(false)[0].IsOpen ? "open" : "closed"));
