@@ -205,7 +205,7 @@ public class MainController : MonoBehaviour
 
 			// Starting inside a station moves to the first waypoint within 5 units of the stop
 			// sign, so the train begins at the stop point.
-			while (ind < wps.Length - 1 && (Vector3.Distance (st_tr.TransformPoint (wps[ind]), station_now.GetStopSign (!revers).transform.position) > 5f)) 
+			while (ind < wps.Length - 2 && (Vector3.Distance (st_tr.TransformPoint (wps[ind]), station_now.GetStopSign (!revers).transform.position) > 5f)) 
 			{
 				ind++;
 			}
@@ -288,7 +288,7 @@ public class MainController : MonoBehaviour
 			abs_move_speed += d;
 
 		} else
-			abs_move_speed -= SpdMinusDelta + add_brake_speed;
+			abs_move_speed = Mathf.Max (0f, abs_move_speed - SpdMinusDelta - add_brake_speed);
 
 
 		if (move_back)
@@ -538,6 +538,7 @@ public class MainController : MonoBehaviour
 		{
 			ind++;
 			SelectNextWP ();
+			return;
 		}
 
 	
@@ -549,7 +550,7 @@ public class MainController : MonoBehaviour
 		player.transform.rotation = Quaternion.Slerp (player.transform.rotation, t2.rotation, Time.deltaTime * calculated_rotate_speed);
 
 
-        // ind ends one past the waypoint just set as t2.
+        // ind ends at the waypoint just set as t2.
         ind++;
 
 	}
@@ -587,9 +588,9 @@ public class MainController : MonoBehaviour
 
 		// Waypoint 0 of a new node is taken to match the last of the previous one, so the train
 		// aims at waypoint 1.
-		ind = 1;
+		ind = 0;
 
-		t2.position = node.transform.TransformPoint (revers ? node.WayPointRevers [ind] : node.WayPointDirect [ind]);
+		t2.position = node.transform.TransformPoint (revers ? node.WayPointRevers [ind + 1] : node.WayPointDirect [ind + 1]);
 
 
 		events.OnNextNode (node);

@@ -78,7 +78,10 @@ public class DrivingTests
         Play.TapThrough();
         Play.Do("speed 1");
         Assert.True(Play.Until(() => Play.Node.type == NodeType.Finish, 600));
-        Assert.True(Play.Until(() => Play.MC.revers, 30));
+        var finish = Play.Node;
+        var targets = new List<Vector3>();
+        Assert.True(Play.Until(() => { targets.Add(Play.MC.t2.position); return Play.MC.revers; }, 30));
+        Assert.All(finish.WayPointDirect.Skip(1).Take(finish.WayPointDirect.Length - 2), p => Assert.Contains(targets, t => Vector3.Distance(t, finish.transform.TransformPoint(p)) < 0.01f));
         Assert.True(Play.Until(() => Play.Node.GetComponent<Station>() != null, 60));
         Assert.Equal("Novogireyevo", Play.Node.GetComponent<Station>().name);
         Assert.True(Play.MC.player.transform.InverseTransformPoint(Play.Node.transform.position).z > 0f);
@@ -92,6 +95,9 @@ public class DrivingTests
         Assert.False(Play.MC.revers_direction.isOn);
         Play.Do("speed 0", "brake 1", "wait 3", "reverse");
         Assert.True(Play.MC.revers_direction.isOn);
+        var at = Play.MC.player.transform.position;
+        Play.Do("wait 5");
+        Assert.Equal(at, Play.MC.player.transform.position);
     }
 
     [Fact]
