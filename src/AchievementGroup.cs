@@ -23,6 +23,7 @@ public class AchievementGroup : MonoBehaviour {
             no_achieves_label.SetActive(true);
             return;
         }
+        no_achieves_label.SetActive(false);
 
         // parents[n-1] holds the slots for n items. It must have no more than n children, because
         // ch has exactly n entries.

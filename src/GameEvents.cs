@@ -315,7 +315,7 @@ public class GameEvents : MonoBehaviour
 			
 			// Free ride fines a missed stop and clears the flag so OnLeaveStation does not fine it
 			// again.
-			if (mission.freeride) 
+			else if (mission.freeride) 
 			{
 				AddGold (-200);
 				penalty.Show ("Station Penalty", 200);
@@ -351,7 +351,7 @@ public class GameEvents : MonoBehaviour
 			lose_method ();
 
 
-		if (not_stoped_at_station_yet) 
+		else if (not_stoped_at_station_yet) 
 		{
 			if (mission.freeride) 
 			{

@@ -20,7 +20,7 @@ public class PassangerSpot : MonoBehaviour {
     {
         this.count = Mathf.Clamp(count, 0, MaxCount);
 
-        for (int a = 0; a < count; a++)
+        for (int a = 0; a < this.count; a++)
         {
             passangers[a].passanger.Init(models[Random.Range(0, models.Length)], anim_controller);
             passangers[a].passanger.QueueEvent += StartNextPassangerInQueue;

@@ -55,7 +55,7 @@ public class SubwayData : ScriptableObject {
         }
         set {
             var item = Lines.First(x => x.Name == key);
-            item = value;
+            Lines[Lines.IndexOf(item)] = value;
         }
     }
     

@@ -149,10 +149,9 @@ public class Tutorial : MonoBehaviour {
                 StaticData.first_time = false;
                 StaticData.Save();
             }
-            // After the intro on a mission, play continues with the lines in parts[1], whichever
-            // mission was chosen.
+            // After the intro on a mission, play continues with the chosen mission's lines.
             if (first_time && StaticData.CurrentLevel > 0) {
-                lvl = 1;
+                lvl = StaticData.CurrentLevel;
                 part = 0;
                 _showText();
                 // Cleared so that the end of the next list hides the panel instead of landing here
