@@ -38,13 +38,11 @@ public class SubwayData : ScriptableObject {
     /// <summary>
     /// Compares line names, not station names.
     /// </summary>
-    public bool ContainStation(string name) {
+    public bool ContainLine(string name) {
         var query = from data in Lines
                     where data.Name == name
                     select data;
-        var res = query.ToArray();
-        var count = res.Length;
-        return count > 0;
+        return query.Any();
     }
 
 

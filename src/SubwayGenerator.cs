@@ -179,7 +179,7 @@ public class SubwayGenerator : MonoBehaviour {
     /// </summary>
     public void Save(string line_name) {
         SubwayData.LineInfo info;
-        if (DATA.ContainStation(line_name)) {
+        if (DATA.ContainLine(line_name)) {
             info = DATA[line_name];
         } else {
             info = new SubwayData.LineInfo();
