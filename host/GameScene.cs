@@ -180,7 +180,7 @@ public static class GameScene
         car.look_transform = Scene.Go("Look", go.transform).transform;
         car.look_transform.localPosition = new Vector3(0, 0, -10);
         car.direct_doors = new[] { MakeDoor(go, "Right Door 1", 1.5f, -5), MakeDoor(go, "Right Door 2", 1.5f, -15) };
-        car.reward_doors = new[] { MakeDoor(go, "Left Door 1", -1.5f, -5), MakeDoor(go, "Left Door 2", -1.5f, -15) };
+        car.revers_doors = new[] { MakeDoor(go, "Left Door 1", -1.5f, -5), MakeDoor(go, "Left Door 2", -1.5f, -15) };
         return car;
     }
 

@@ -122,6 +122,6 @@ public class MainTrain : Train {
     /// </summary>
     public bool DoorsIsAnimating
     {
-        get { return prev.direct_doors[0].Animating || prev.reward_doors[0].Animating; }
+        get { return prev.direct_doors[0].Animating || prev.revers_doors[0].Animating; }
     }
 }

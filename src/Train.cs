@@ -6,7 +6,7 @@ using UnityEngine;
 public class Train : MonoBehaviour
 {
     public Door[] direct_doors;
-    public Door[] reward_doors;
+    public Door[] revers_doors;
 
     public Transform forward;
     public Transform backward;
@@ -18,11 +18,11 @@ public class Train : MonoBehaviour
     public float rotation_speed = 0.01f;
 
     /// <summary>
-    /// true returns direct_doors and false returns reward_doors.
+    /// true returns direct_doors and false returns revers_doors.
     /// </summary>
     public Door[] GetDoors(bool is_right)
     {
-        return is_right ? direct_doors : reward_doors;
+        return is_right ? direct_doors : revers_doors;
     }
 
     /// <summary>
