@@ -355,13 +355,10 @@ public class MainController : MonoBehaviour
 		if (move_speed <= 0.1f)
 			return;
 
-      	var t = player.transform.position;
-		var dist = Vector3.Distance (t, t2.position);
+		var dist = Vector3.Distance (player.transform.position, t2.position);
 
 		// The step is capped at the distance to t2 so the train never overshoots the waypoint.
 		player.Move (Mathf.Min(dist, move_speed * Time.deltaTime), t2);
-
-		t.y = t2.position.y;
 
 		// The target advances when near or already behind the train.
 		if (dist < check_dist || player.transform.InverseTransformPoint ( t2.position ).z <= 0f)

@@ -72,12 +72,10 @@ public class MainTrain : Train {
     public override void OpenDoors(bool right)
     {
         Train curr = prev;
-        Train last = this;
 
         while (curr != null)
         {
             curr.OpenDoors(right);
-            last = curr;
             curr = curr.prev;
         }
     }
@@ -85,13 +83,11 @@ public class MainTrain : Train {
     public override void CloseDoors()
     {
         Train curr = prev;
-        Train last = this;
 
         while (curr != null)
         {
             curr.CloseDoors(true);
             curr.CloseDoors(false);
-            last = curr;
             curr = curr.prev;
         }
     }
@@ -105,12 +101,10 @@ public class MainTrain : Train {
         var list = new System.Collections.Generic.List<Door>();
 
         Train curr = prev;
-        Train last = this;
 
         while (curr != null)
         {
             list.AddRange(curr.GetDoors(right));
-            last = curr;
             curr = curr.prev;
         }
 

@@ -153,8 +153,7 @@ public class Semaphore : MonoBehaviour {
 
         void Swap()
         {
-            var clear = queue.Dequeue();
-            queue.Enqueue(clear);
+            queue.Enqueue(queue.Dequeue());
         }
     }
 }

@@ -151,9 +151,9 @@ public class SubwayGenerator : MonoBehaviour {
 
             // The integer Random.Range excludes its upper bound, giving 1..Length to match Add's
             // 1-based id.
-            Add(Random.Range(1, tunnels.Length + 1), Random.value > .5f ? true : false, tunnels);
-            Add(Random.Range(1, tunnels.Length + 1), Random.value > .5f ? true : false, tunnels);
-            Add(Random.Range(1, tunnels.Length + 1), Random.value > .5f ? true : false, tunnels);
+            Add(Random.Range(1, tunnels.Length + 1), Random.value > .5f, tunnels);
+            Add(Random.Range(1, tunnels.Length + 1), Random.value > .5f, tunnels);
+            Add(Random.Range(1, tunnels.Length + 1), Random.value > .5f, tunnels);
             var st = Add(Random.Range(1, stations.Length + 1), false, stations);
             st.GetComponent<Station>().name = station_names[i + 1];
 
