@@ -271,10 +271,9 @@ public class MainController : MonoBehaviour
 		
         
 
-		// Reverse caps target at a third of normal, and acceleration is further divided by
-		// revers_speed_devider.
+		// Reverse divides both the target and the acceleration by revers_speed_devider.
 		if (move_back)
-			targ_speed /= 3f;
+			targ_speed /= revers_speed_devider;
 
 		if (targ_speed > abs_move_speed) {
 
